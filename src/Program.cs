@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Configuration;
@@ -56,6 +57,7 @@ namespace OtpConsoleApp
 
        
             // Already URL-encoded for the SMS query: '+' stands for a space and %2F for a slash.
+            // The email gets it decoded.
             string otpMessage =
                otp + "+is+OTP.+DO+NOT+disclose+it+to+anyone.+Bank+never+asks+for+OTP.+Ref+No-REF705.+Call+18000000000%2F18000000001+for+dispute-Demo+Lender";
 
@@ -63,7 +65,7 @@ namespace OtpConsoleApp
             // One attempt only. SMS goes before email, and success on either channel is enough to
             // continue.
             bool smsResult = await smsService.SendOtpWithRetry(mobile, otpMessage, 1);
-            bool emailResult = emailService.SendEmail(email, "Your OTP", otpMessage);
+            bool emailResult = emailService.SendEmail(email, "Your OTP", WebUtility.UrlDecode(otpMessage));
 
             if (!smsResult && !emailResult)
             {

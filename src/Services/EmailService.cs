@@ -20,7 +20,7 @@ namespace OtpConsoleApp.Services
         {
             try
             {
-                var mail = new MailMessage();
+                using var mail = new MailMessage();
                 mail.To.Add(receiverEmail);
                 // A missing SenderEmail, or a missing or non-numeric SmtpPort, throws inside the
                 // try, so the method returns false instead of ending the program.
@@ -29,7 +29,7 @@ namespace OtpConsoleApp.Services
                 mail.Body = otpMessage;
                 mail.IsBodyHtml = true;
 
-                var smtp = new SmtpClient(_config["SmtpServer"], int.Parse(_config["SmtpPort"]!))
+                using var smtp = new SmtpClient(_config["SmtpServer"], int.Parse(_config["SmtpPort"]!))
                 {
                 };
                 smtp.Send(mail);
