@@ -29,9 +29,7 @@ namespace OtpConsoleApp.Services
                 mail.Body = otpMessage;
                 mail.IsBodyHtml = true;
 
-                using var smtp = new SmtpClient(_config["SmtpServer"], int.Parse(_config["SmtpPort"]!))
-                {
-                };
+                using var smtp = new SmtpClient(_config["SmtpServer"], int.Parse(_config["SmtpPort"]!));
                 smtp.Send(mail);
                 Console.WriteLine("Email sent successfully!");
                 return true;
